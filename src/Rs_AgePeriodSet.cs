@@ -474,15 +474,14 @@ namespace ZENLEREX.Client.Rs
 
         private void PrintViewButtonOperation()
         {
-            // The print target is looked up by the name "gridInputFixedRow", not by the
-            // gridInputAddRow field.
-            Control ctrl = CommonFunction.FindControl(this, "gridInputFixedRow");
+            // The print target is looked up by its control name, "gridInputAddRow".
+            Control ctrl = CommonFunction.FindControl(this, "gridInputAddRow");
             this.PrintViewOperation(InputControlsStylesCode, ctrl);
         }
 
         private void PrintButtonOperation()
         {
-            Control ctrl = CommonFunction.FindControl(this, "gridInputFixedRow");
+            Control ctrl = CommonFunction.FindControl(this, "gridInputAddRow");
             this.PrintOperation(InputControlsStylesCode, ctrl);
         }
 
