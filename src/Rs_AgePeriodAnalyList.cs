@@ -162,22 +162,25 @@ namespace ZENLEREX.Client.Rs
 			// existing QueryCondition without opening the dialog.
 			if (bShowDialog)
 			{
-				Rs_AgePeriodAnalyQC QueryConditionInputForm = new Rs_AgePeriodAnalyQC();
-				QueryConditionInputForm.ShowDialog();
+				// Disposed when the condition has been read, so each query releases the dialog.
+				using (Rs_AgePeriodAnalyQC QueryConditionInputForm = new Rs_AgePeriodAnalyQC())
+				{
+					QueryConditionInputForm.ShowDialog();
 
-				// A cancelled dialog or one that built no tables leaves the previous condition and
-				// grid untouched.
-				if (QueryConditionInputForm.QueryCondition == null || QueryConditionInputForm.QueryCondition.Tables.Count == 0)
-					return ;
+					// A cancelled dialog or one that built no tables leaves the previous condition and
+					// grid untouched.
+					if (QueryConditionInputForm.QueryCondition == null || QueryConditionInputForm.QueryCondition.Tables.Count == 0)
+						return ;
 
 				
-				this.QueryCondition = QueryConditionInputForm.QueryCondition;
+					this.QueryCondition = QueryConditionInputForm.QueryCondition;
 
-				CommonProcess commonProcess;
-				commonProcess = new CommonProcess();
-				// The title bar shows the dialog's readable text for the new condition, so it is
-				// updated only when a condition was accepted.
-				commonProcess.BrowseRowData(this.TitleBar,"QueryCondition",QueryConditionInputForm.TitleCondition);
+					CommonProcess commonProcess;
+					commonProcess = new CommonProcess();
+					// The title bar shows the dialog's readable text for the new condition, so it is
+					// updated only when a condition was accepted.
+					commonProcess.BrowseRowData(this.TitleBar,"QueryCondition",QueryConditionInputForm.TitleCondition);
+				}
 			}
             // On refresh before any condition exists, nothing is queried.
             if (this.QueryCondition != null) 
@@ -256,9 +259,10 @@ namespace ZENLEREX.Client.Rs
 
         private void AgeSetButtonOperation()
         {
-            Rs_AgePeriodSet oAgePeriodSet = new Rs_AgePeriodSet();
-            // Shown modally, so period definitions change before the user can refresh the list.
-            oAgePeriodSet.ShowDialog();
+            // Shown modally, so period definitions change before the user can refresh the list,
+            // and disposed when it closes.
+            using (Rs_AgePeriodSet oAgePeriodSet = new Rs_AgePeriodSet())
+                oAgePeriodSet.ShowDialog();
         }
 	}
 }
