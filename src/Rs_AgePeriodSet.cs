@@ -653,10 +653,16 @@ namespace ZENLEREX.Client.Rs
                 {
                     continue;
                 }
+                int age;
+                if (!int.TryParse(gridInputAddRow[i, "Age"].ToString(), out age))
+                {
+                    MessageWindow.Show("年龄应为整数！", StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    dtDataTable = null;
+                    return false;
+                }
                 DataRow newRow = dtTable.NewRow();
                 newRow["AgePeriodID"] = i;
-                // StartAge and Age hold the same typed value. int.Parse throws on non-numeric
-                // input; it is not caught here.
+                // StartAge and Age hold the same typed value, refused above when it is not a whole number.
                 newRow["StartAge"] = int.Parse(gridInputAddRow[i, "Age"].ToString());
                 newRow["Age"] = int.Parse(gridInputAddRow[i, "Age"].ToString());
                 newRow["EndAge"] = 0;

@@ -135,6 +135,11 @@ namespace ZENLEREX.Client.Rs.Tests
                 () =>
                 {
                     Assert.Equal("50", grid[5, "Age"]);
+                    Ui.Type(grid, 5, "Age", "5O");
+                },
+                () => Assert.Equal("年龄应为整数！", Ui.CloseMessage()),
+                () =>
+                {
                     Assert.Equal(5, grid.Row);
                     Ui.Click(form.toolBarBase, "DelButton");
                     grid.Row = 2;
