@@ -569,7 +569,7 @@ namespace ZENLEREX.Client.Rs
             gridInputAddRow.Col = -1;
             gridInputAddRow.Col = col;
 
-            DataTable dtTable = new DataTable();
+            DataTable dtTable;
             if (GetGridData(gridInputAddRow.Row, true, out dtTable))
                 dsSend.Tables.Add(dtTable);
             else
@@ -599,10 +599,9 @@ namespace ZENLEREX.Client.Rs
         {
             // The grid is only replaced when the data validates. On failure it keeps the user's
             // typed values untouched.
-            DataTable dtTable = new DataTable();
+            DataTable dtTable;
             if (this.GetGridData(CurrentRow, false, out dtTable))
             {
-                string StrColumns = string.Empty;
                 // Rows are cut back to the header before rebinding, so old data rows are not kept
                 // beside the rebuilt ones.
                 gridInputAddRow.Rows.Count = gridInputAddRow.Rows.Fixed;
