@@ -662,8 +662,8 @@ namespace ZENLEREX.Client.Rs
                 DataRow newRow = dtTable.NewRow();
                 newRow["AgePeriodID"] = i;
                 // StartAge and Age hold the same typed value, refused above when it is not a whole number.
-                newRow["StartAge"] = int.Parse(gridInputAddRow[i, "Age"].ToString());
-                newRow["Age"] = int.Parse(gridInputAddRow[i, "Age"].ToString());
+                newRow["StartAge"] = age;
+                newRow["Age"] = age;
                 newRow["EndAge"] = 0;
                 newRow["SEAges"] = "";
                 dtTable.Rows.Add(newRow);
