@@ -175,8 +175,7 @@ namespace ZENLEREX.Client.Rs
 				
 					this.QueryCondition = QueryConditionInputForm.QueryCondition;
 
-					CommonProcess commonProcess;
-					commonProcess = new CommonProcess();
+					CommonProcess commonProcess = new CommonProcess();
 					// The title bar shows the dialog's readable text for the new condition, so it is
 					// updated only when a condition was accepted.
 					commonProcess.BrowseRowData(this.TitleBar,"QueryCondition",QueryConditionInputForm.TitleCondition);

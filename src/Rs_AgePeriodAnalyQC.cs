@@ -72,10 +72,9 @@ namespace ZENLEREX.Client.Rs
 		private void DefaultButton_Click(object sender, System.EventArgs e)
 		{
 			this.InputControlResume();
-			GridInput QueryConditionGrid;
 			// Assumes the grid named by QcInputGridName exists and is a GridInput; otherwise the
 			// cast yields null and the next call throws.
-			QueryConditionGrid = (FindControl(this.QcInputGridName)) as GridInput;
+			GridInput QueryConditionGrid = FindControl(this.QcInputGridName) as GridInput;
 			QueryConditionGrid.GridResume();
 		}
 		
